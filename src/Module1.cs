@@ -8,13 +8,17 @@ using MCCUIDll;
 
 internal static class CuiExports
 {
-	[MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
 	[SuppressUnmanagedCodeSecurity]
-	public unsafe static extern int loadMenu(char* menuFile);
+	public unsafe static int loadMenu(char* menuFile)
+	{
+		return Autodesk.AutoCAD.ApplicationServices.Application.LoadPartialMenu(new string(menuFile)) ? 1 : 0;
+	}
 
-	[MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
 	[SuppressUnmanagedCodeSecurity]
-	public unsafe static extern int unloadMenu(char* menuFile);
+	public unsafe static int unloadMenu(char* menuFile)
+	{
+		return Autodesk.AutoCAD.ApplicationServices.Application.UnloadPartialMenu(new string(menuFile)) ? 1 : 0;
+	}
 
 	internal unsafe static int handleCuis(char* cuiFileNameWOPath, char* menuGroupName, char* cuiPath)
 	{
