@@ -22,9 +22,9 @@ internal static class CuiExports
 
 	internal unsafe static int handleCuis(char* cuiFileNameWOPath, char* menuGroupName, char* cuiPath)
 	{
-		using (CUIHandler cUIHandler = new CUIHandler(cuiFileNameWOPath, menuGroupName, cuiPath))
+		using (CUIHandler cuiHandler = new CUIHandler(cuiFileNameWOPath, menuGroupName, cuiPath))
 		{
-			return cUIHandler.handle();
+			return cuiHandler.handle();
 		}
 	}
 }
