@@ -155,15 +155,13 @@ namespace MCCUIDll
 		{
 			if (!string.IsNullOrEmpty(mainMenuName_))
 			{
-				CustomizationSection section = new CustomizationSection(mainMenuName_);
-				mainCS_ = section;
-				mainPartialsCS_ = section.PartialCuiFiles;
+				mainCS_ = new CustomizationSection(mainMenuName_);
+				mainPartialsCS_ = mainCS_.PartialCuiFiles;
 			}
 			if (!string.IsNullOrEmpty(enterpriseMenuName_))
 			{
-				CustomizationSection section = new CustomizationSection(enterpriseMenuName_);
-				enterpriseCS_ = section;
-				enterprisePartialsCS_ = section.PartialCuiFiles;
+				enterpriseCS_ = new CustomizationSection(enterpriseMenuName_);
+				enterprisePartialsCS_ = enterpriseCS_.PartialCuiFiles;
 			}
 		}
 
