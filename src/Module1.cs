@@ -1,7 +1,5 @@
 using System;
 using System.IO;
-using System.Runtime.CompilerServices;
-using System.Runtime.InteropServices;
 using System.Security;
 using Autodesk.AutoCAD.Customization;
 using MCCUIDll;
@@ -79,8 +77,7 @@ namespace MCCUIDll
 			return result;
 		}
 
-		[return: MarshalAs(UnmanagedType.U1)]
-		public bool isCUILoaded([MarshalAs(UnmanagedType.U1)] bool isMain)
+		public bool isCUILoaded(bool isMain)
 		{
 			int index = 0;
 			PartialCuiFileCollection partialCuiFileCollection;
@@ -165,7 +162,7 @@ namespace MCCUIDll
 			}
 		}
 
-		private void removePartialMenu([MarshalAs(UnmanagedType.U1)] bool fromMainCUI)
+		private void removePartialMenu(bool fromMainCUI)
 		{
 			int index;
 			string partialFile = null;
@@ -216,7 +213,7 @@ namespace MCCUIDll
 			}
 		}
 
-		protected virtual void Dispose([MarshalAs(UnmanagedType.U1)] bool disposing)
+		protected virtual void Dispose(bool disposing)
 		{
 		}
 
